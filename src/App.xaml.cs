@@ -67,6 +67,7 @@ namespace OrderSupplies
             if (createdNew)
             {
                 EasyPrinterManagerV2.Model.Common.AMCU.AMPV_EPM_INCREMENT("EPMOrderSuppliesLaunch");
+                StartIPCServer();
 
                 this.Dispatcher.UnhandledException += new System.Windows.Threading.DispatcherUnhandledExceptionEventHandler(Dispatcher_UnhandledException);
                 if (!string.IsNullOrEmpty(cmdArg))
@@ -92,9 +93,7 @@ namespace OrderSupplies
                 //This instance SendsOrderSuppliesEmail DRS call
                 if(!string.IsNullOrEmpty(cmdArg) && cmdArg.Contains(SendOrderSEmailCommand))
                 {
-                   // Here the port is cut from the upper-cased argument, so it reaches the first
-                   // instance in upper case.
-                   string deviceId = cmdArg.Substring(SendOrderSEmailCommand.Length, cmdArg.Length - SendOrderSEmailCommand.Length);
+                   string deviceId = e.Args[0].Substring(SendOrderSEmailCommand.Length, e.Args[0].Length - SendOrderSEmailCommand.Length);
                     StartIPCClient(deviceId);
                 }
                 // This is not the first instance of the program
@@ -140,6 +139,24 @@ namespace OrderSupplies
         }
         #region Remoting
         
+        /// <summary>
+        /// Registers the IPC server channel and OrderSuppliesParam as a well-known singleton, so a
+        /// later launch can hand this instance a port through StartIPCClient.
+        /// </summary>
+        public void StartIPCServer()
+        {
+            try
+            {
+                IpcServerChannel serverChannel = new IpcServerChannel("EPMOrderSupplies");
+                ChannelServices.RegisterChannel(serverChannel, false);
+                RemotingConfiguration.RegisterWellKnownServiceType(typeof(OrderSuppliesParam), "orderSuppliesParam", WellKnownObjectMode.Singleton);
+            }
+            catch (Exception ex)
+            {
+                EasyPrinterManagerV2.Model.Common.LOG.Error(ex);
+            }
+        }
+
         /// <summary>
         /// Registers the IPC client channel and the well-known type, so the new OrderSuppliesParam
         /// is a proxy to the first instance's object. The call then hands it the port.
