@@ -1,0 +1,95 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using EasyPrinterManagerV2.Model.DeviceMgr;
+using OrderSupplies.ViwModel;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace OrderSupplies.Tests
+{
+    /// <summary>
+    /// Builds a printers file for the printers stand-in and a running list over it, as the program
+    /// does: the list view model follows the device manager's CREATE notification.
+    /// </summary>
+    internal static class TestPrinters
+    {
+        /// <summary>
+        /// Gamma is listed first, so the name order differs from the file's.
+        /// </summary>
+        public const string Three =
+            "<Printers>" +
+            "<Printer Port='USB003' Name='Gamma' Model='G3' Black='5' State='OFFLINE' />" +
+            "<Printer Port='USB002' Name='Beta' Model='B2' Color='true' Black='80' Cyan='40' Magenta='90' Yellow='90' State='ONLINE' OrderSuppliesURL='https://beta.example.com/order' DRSRegistered='true' Image='printer.png' />" +
+            "<Printer Port='USB001' Name='Alpha' Model='A1' Black='70' Cyan='5' State='ONLINE' OrderSuppliesURL='https://alpha.example.com/order' DRSRegistered='false' />" +
+            "</Printers>";
+
+        public static readonly string Folder = Path.Combine(Path.GetTempPath(), "OrderSuppliesTests-" + Environment.ProcessId);
+        private static bool backgroundStarted;
+
+        static TestPrinters()
+        {
+            Directory.CreateDirectory(Folder);
+            File.WriteAllBytes(Path.Combine(Folder, "printer.png"), new byte[] { 1, 2, 3 });
+            // Made before any device list, so the rows are built on each CREATE notification.
+            Assert.NotNull(OrdersupplyViewModel.Instance);
+        }
+
+        /// <summary>
+        /// Writes the printers file; the rename makes the change whole for a reader.
+        /// </summary>
+        public static void Write(string xml)
+        {
+            string path = Path.Combine(Folder, "printers.xml");
+            if (xml == null)
+            {
+                File.Delete(path);
+                return;
+            }
+            File.WriteAllText(path + ".new", xml);
+            File.Move(path + ".new", path, true);
+        }
+
+        /// <summary>
+        /// Builds the device list over the printers and waits until every device is initialized.
+        /// </summary>
+        public static OrdersupplyViewModel Load(string xml, string port)
+        {
+            Write(xml);
+            Printers.FilePath = Path.Combine(Folder, "printers.xml");
+            OrdersupplyViewModel list = OrdersupplyViewModel.Instance;
+            using (var done = new ManualResetEventSlim())
+            {
+                PropertyChangedEventHandler handler = (s, e) => { if (e.PropertyName == "IsSortButtonEnabled") done.Set(); };
+                list.PropertyChanged += handler;
+                DeviceManager.InitializeDeviceList(port, true);
+                // Only the first row of the process starts the background initialization.
+                if (backgroundStarted || list.DeviceListItemsSource.Count == 0)
+                {
+                    DeviceManager.InitializeDevicesInBackground();
+                }
+                backgroundStarted |= list.DeviceListItemsSource.Count > 0;
+                Assert.True(done.Wait(10000), "the devices were not initialized");
+                list.PropertyChanged -= handler;
+            }
+            return list;
+        }
+
+        public static OrdersupplyDeviceItemVM Row(string port)
+        {
+            return OrdersupplyViewModel.Instance.DeviceListItemsSource.Single(r => r.CommunicationPortName == port);
+        }
+
+        public static void WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 100 && !condition(); i++)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.True(condition());
+        }
+    }
+}
