@@ -80,11 +80,12 @@ namespace EasyPrinterManagerV2.Model.DeviceMgr
 
         private static byte[] ReadImage(string folder, string fileName)
         {
-            if (string.IsNullOrEmpty(fileName) || !File.Exists(Path.Combine(folder, fileName)))
+            string path = string.IsNullOrEmpty(fileName) ? null : Path.Combine(folder, fileName);
+            if (path == null || !File.Exists(path))
             {
                 return null;
             }
-            return File.ReadAllBytes(Path.Combine(folder, fileName));
+            return File.ReadAllBytes(path);
         }
     }
 }
