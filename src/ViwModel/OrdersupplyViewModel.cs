@@ -169,6 +169,11 @@ namespace OrderSupplies.ViwModel
         /// </summary>
         private void InitializeVM()
         {
+            // Subscribed in both cases, because the offline message and the default sort depend on
+            // this event. It comes before the rows are created, because the first row starts the
+            // background initialization that raises AllDeviceInitialized.
+            DeviceManager.AllDeviceInitialized += new AllDevicesInitializedEventHandler(DeviceManager_AllDeviceInitialized);
+
             // If the device list is already built, the rows are created now. Otherwise creation
             // waits for the list's CREATE notification.
             if (DeviceManager.IsDeviceListInitialized)
@@ -179,10 +184,6 @@ namespace OrderSupplies.ViwModel
             {
                 DeviceManager.DeviceListChanged += new DeviceListChangedEventHandler(this.OnDeviceListChanged);
             }
-
-            // Subscribed in both cases, because the offline message and the default sort depend on
-            // these events.
-            DeviceManager.AllDeviceInitialized += new AllDevicesInitializedEventHandler(DeviceManager_AllDeviceInitialized);
 
             DeviceManager.CurrentDeviceChanged += new CurrentDeviceChangedEventHandler(DeviceManager_CurrentDeviceChanged);
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
@@ -12,8 +13,7 @@ using Xunit;
 namespace OrderSupplies.Tests
 {
     /// <summary>
-    /// Builds a printers file for the printers stand-in and a running list over it, as the program
-    /// does: the list view model follows the device manager's CREATE notification.
+    /// Builds a printers file for the printers stand-in and a running list over it.
     /// </summary>
     internal static class TestPrinters
     {
@@ -28,14 +28,24 @@ namespace OrderSupplies.Tests
             "</Printers>";
 
         public static readonly string Folder = Path.Combine(Path.GetTempPath(), "OrderSuppliesTests-" + Environment.ProcessId);
-        private static bool backgroundStarted;
 
         static TestPrinters()
         {
             Directory.CreateDirectory(Folder);
             File.WriteAllBytes(Path.Combine(Folder, "printer.png"), new byte[] { 1, 2, 3 });
-            // Made before any device list, so the rows are built on each CREATE notification.
-            Assert.NotNull(OrdersupplyViewModel.Instance);
+            Write(Three);
+            Printers.FilePath = Path.Combine(Folder, "printers.xml");
+            // As in the program, the list view model is first read once the device list is built;
+            // here its devices have also finished initializing, and sorting must still be enabled.
+            DeviceManager.InitializeDeviceList(true);
+            DeviceManager.InitializeDevicesInBackground();
+            IEnumerator devices = DeviceManager.GetEnumerator();
+            while (devices.MoveNext())
+            {
+                Device device = (Device)devices.Current;
+                Assert.True(SpinWait.SpinUntil(() => device.IsInitializationCompleted, 10000));
+            }
+            Assert.True(SpinWait.SpinUntil(() => OrdersupplyViewModel.Instance.IsSortButtonEnabled, 10000), "sorting stayed disabled");
         }
 
         /// <summary>
@@ -59,19 +69,16 @@ namespace OrderSupplies.Tests
         public static OrdersupplyViewModel Load(string xml, string port)
         {
             Write(xml);
-            Printers.FilePath = Path.Combine(Folder, "printers.xml");
             OrdersupplyViewModel list = OrdersupplyViewModel.Instance;
             using (var done = new ManualResetEventSlim())
             {
                 PropertyChangedEventHandler handler = (s, e) => { if (e.PropertyName == "IsSortButtonEnabled") done.Set(); };
                 list.PropertyChanged += handler;
                 DeviceManager.InitializeDeviceList(port, true);
-                // Only the first row of the process starts the background initialization.
-                if (backgroundStarted || list.DeviceListItemsSource.Count == 0)
-                {
-                    DeviceManager.InitializeDevicesInBackground();
-                }
-                backgroundStarted |= list.DeviceListItemsSource.Count > 0;
+                // The list view model was read after the first device list, so it builds no rows
+                // on CREATE, and only the first row of the process started the initialization.
+                list.CreateInitializedVM();
+                DeviceManager.InitializeDevicesInBackground();
                 Assert.True(done.Wait(10000), "the devices were not initialized");
                 list.PropertyChanged -= handler;
             }
