@@ -80,6 +80,10 @@ namespace OrderSupplies
                         string deviceID = e.Args[0].Substring(SendOrderSEmailCommand.Length, e.Args[0].Length - SendOrderSEmailCommand.Length);
                         DeviceManager.InitializeDeviceList(deviceID, true);
                     }
+                    else
+                    {
+                        DeviceManager.InitializeDeviceList(true);
+                    }
                 }
                 else
                 {
@@ -171,8 +175,9 @@ namespace OrderSupplies
                 OrderSuppliesParam deviceParam = new OrderSuppliesParam();
                 deviceParam.SetTargetDevice(param);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                EasyPrinterManagerV2.Model.Common.LOG.Error(ex);
             }
         }
         #endregion Remoting
