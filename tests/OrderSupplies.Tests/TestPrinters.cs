@@ -43,7 +43,7 @@ namespace OrderSupplies.Tests
             while (devices.MoveNext())
             {
                 Device device = (Device)devices.Current;
-                Assert.True(SpinWait.SpinUntil(() => device.IsInitializationCompleted, 10000));
+                WaitFor(() => device.IsInitializationCompleted);
             }
             Assert.True(SpinWait.SpinUntil(() => OrdersupplyViewModel.Instance.IsSortButtonEnabled, 10000), "sorting stayed disabled");
         }
