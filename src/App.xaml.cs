@@ -12,8 +12,6 @@ using System.Security.Cryptography.X509Certificates;
 using System.Net;
 using System.Diagnostics;
 using System.Windows.Threading;
-using EasyPrinterManagerV2.ViewModel.DeviceMgr;
-using EasyPrinterManagerV2.ViewModel.CI;
 using EasyPrinterManagerV2.Model.DeviceMgr;
 using System.Runtime.Remoting.Channels.Ipc;
 using System.Runtime.Remoting.Channels;

@@ -14,7 +14,6 @@ using System.Windows;
 using EasyPrinterManagerV2.ViewModel.DeviceMgr;
 using System.Security;
 using EasyPrinterManagerV2.ViewModel.CI;
-using EasyPrinterManagerV2.Model.DeviceMgr;
 
 namespace OrderSupplies.ViwModel
 {
