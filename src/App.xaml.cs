@@ -30,7 +30,7 @@ namespace OrderSupplies
         /// The argument prefix that carries a device port. It is matched against the upper-cased
         /// argument.
         /// </summary>
-        const string SendOrderSEmailCommand = "/PORT:";
+        const string PortCommand = "/PORT:";
 
         /// <summary>
         /// Held in a static field so the named semaphore's handle stays open for the life of the
@@ -70,12 +70,12 @@ namespace OrderSupplies
                 this.Dispatcher.UnhandledException += new System.Windows.Threading.DispatcherUnhandledExceptionEventHandler(Dispatcher_UnhandledException);
                 if (!string.IsNullOrEmpty(cmdArg))
                 {
-                    //This instance SendsOrderSuppliesEmail DRS call
-                    if (cmdArg.Contains(SendOrderSEmailCommand))
+                    //This instance was launched with a device port
+                    if (cmdArg.Contains(PortCommand))
                     {
                         // The port is cut from the raw argument, so its original case is kept. For
                         // example, "/PORT:USB001" gives "USB001".
-                        string deviceID = e.Args[0].Substring(SendOrderSEmailCommand.Length, e.Args[0].Length - SendOrderSEmailCommand.Length);
+                        string deviceID = e.Args[0].Substring(PortCommand.Length, e.Args[0].Length - PortCommand.Length);
                         DeviceManager.InitializeDeviceList(deviceID, true);
                     }
                     else
@@ -92,10 +92,10 @@ namespace OrderSupplies
             }
             else
             {
-                //This instance SendsOrderSuppliesEmail DRS call
-                if(!string.IsNullOrEmpty(cmdArg) && cmdArg.Contains(SendOrderSEmailCommand))
+                //This instance was launched with a device port
+                if(!string.IsNullOrEmpty(cmdArg) && cmdArg.Contains(PortCommand))
                 {
-                   string deviceId = e.Args[0].Substring(SendOrderSEmailCommand.Length, e.Args[0].Length - SendOrderSEmailCommand.Length);
+                   string deviceId = e.Args[0].Substring(PortCommand.Length, e.Args[0].Length - PortCommand.Length);
                     StartIPCClient(deviceId);
                 }
                 // This is not the first instance of the program
@@ -167,8 +167,8 @@ namespace OrderSupplies
         {
             try
             {
-                IpcClientChannel clientChanel = new IpcClientChannel();
-                ChannelServices.RegisterChannel(clientChanel, false);
+                IpcClientChannel clientChannel = new IpcClientChannel();
+                ChannelServices.RegisterChannel(clientChannel, false);
                 RemotingConfiguration.RegisterWellKnownClientType(typeof(OrderSuppliesParam), @"ipc://EPMOrderSupplies/orderSuppliesParam");
                 OrderSuppliesParam deviceParam = new OrderSuppliesParam();
                 deviceParam.SetTargetDevice(param);
