@@ -231,13 +231,13 @@ namespace OrderSupplies.ViwModel
             {
                 ObservableCollection<OrdersupplyDeviceItemVM> deviceItems = new ObservableCollection<OrdersupplyDeviceItemVM>();
                 
-                IEnumerator deviceframe = DeviceManager.GetEnumerator();
-                while (deviceframe.MoveNext())
+                IEnumerator deviceEnumerator = DeviceManager.GetEnumerator();
+                while (deviceEnumerator.MoveNext())
                 {
-                    Device devframe = (Device)deviceframe.Current;
+                    Device device = (Device)deviceEnumerator.Current;
 
                     OrdersupplyDeviceItemVM deviceItemVM = new OrdersupplyDeviceItemVM();
-                    deviceItemVM.InitializeVM(devframe);
+                    deviceItemVM.InitializeVM(device);
                     deviceItems.Add(deviceItemVM);
                 }
                 // A new collection is built and assigned in one step, so the binding swaps the
@@ -281,18 +281,17 @@ namespace OrderSupplies.ViwModel
         /// </summary>
         private bool IsAllDeviceOffline()
         {
-            // Despite its name, this flag means "all offline". It starts true, so an empty list
-            // counts as all offline.
-            bool bOnline = true;
+            // It starts true, so an empty list counts as all offline.
+            bool bAllOffline = true;
             foreach (OrdersupplyDeviceItemVM vm in DeviceListItemsSource)
             {
                 if (vm.DeviceState != DeviceConnectionStateMonitor.State.OFFLINE)
                 {
-                    bOnline = false;
+                    bAllOffline = false;
                     break;
                 }
             }
-            return bOnline;
+            return bAllOffline;
         }
         
         /// <summary>
