@@ -41,7 +41,7 @@ namespace OrderSupplies.ViwModel
         /// Static, so it is shared by every row: only the first row initialized in the process
         /// starts the background device initialization.
         /// </summary>
-        private static bool IsCurrentDeviceInitialized;
+        private static bool IsBackgroundInitializationStarted;
         #endregion
 
         #region Properties
@@ -70,11 +70,11 @@ namespace OrderSupplies.ViwModel
                             {
                                 lock (_orderSuppliesTextlock)
                                 {
-                                    StringBuilder DeviceStatus = new StringBuilder(4096);
+                                    StringBuilder deviceStatus = new StringBuilder(4096);
                                     // DeviceModel is passed by ref, so the call can replace this
                                     // row's device reference. The status text it fills is not read
                                     // here.
-                                    EasyPrinterManagerV2.Model.Common.AmazonDRSSupport.AmazonDRSRegistration result = AmazonDRSSupport.GetAmazonDRSRegisteredInfo(ref DeviceModel, DeviceStatus);
+                                    EasyPrinterManagerV2.Model.Common.AmazonDRSSupport.AmazonDRSRegistration result = AmazonDRSSupport.GetAmazonDRSRegisteredInfo(ref DeviceModel, deviceStatus);
                                     if (result == EasyPrinterManagerV2.Model.Common.AmazonDRSSupport.AmazonDRSRegistration.REGISTERED)
                                     {
                                         // Only a registered device switches the text. Raising the
@@ -270,9 +270,9 @@ namespace OrderSupplies.ViwModel
             {
                 // Not synchronized. It relies on rows being initialized one after another, as
                 // CreateInitializedVM in the list does.
-                if (IsCurrentDeviceInitialized == false)
+                if (IsBackgroundInitializationStarted == false)
                 {
-                    IsCurrentDeviceInitialized = true;
+                    IsBackgroundInitializationStarted = true;
                     //To update the device capability if it is not updated for current device 
                     DeviceManager.InitializeDevicesInBackground();
                 }
@@ -349,7 +349,7 @@ namespace OrderSupplies.ViwModel
                     ShortModelName = DeviceModel.Capability.CapabilityData.MDL;
                 }
                 this.IsDeviceInitialized = this.DeviceModel.IsInitializationCompleted;
-                this.DeviceState = this.DeviceModel.ConnectionStateMonior.CurrentState;
+                this.DeviceState = this.DeviceModel.ConnectionStateMonitor.CurrentState;
 
                 if (DeviceModel.DeviceInfomation.DeviceImage != null)
                 {

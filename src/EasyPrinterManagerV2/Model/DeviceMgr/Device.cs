@@ -22,7 +22,7 @@ namespace EasyPrinterManagerV2.Model.DeviceMgr
         public DeviceIdentifier DeviceIdentifier { get; private set; }
         public DeviceCapability Capability { get; private set; }
         public DeviceInfomation DeviceInfomation { get; private set; }
-        public DeviceConnectionStateMonitor ConnectionStateMonior { get; private set; }
+        public DeviceConnectionStateMonitor ConnectionStateMonitor { get; private set; }
         public bool IsInitializationCompleted { get; private set; }
         #endregion
 
@@ -36,7 +36,7 @@ namespace EasyPrinterManagerV2.Model.DeviceMgr
         {
             DeviceIdentifier = new DeviceIdentifier { CommunicationPort = communicationPort };
             Capability = new DeviceCapability();
-            ConnectionStateMonior = new DeviceConnectionStateMonitor(this);
+            ConnectionStateMonitor = new DeviceConnectionStateMonitor(this);
         }
 
         #endregion
@@ -54,7 +54,7 @@ namespace EasyPrinterManagerV2.Model.DeviceMgr
             {
                 DeviceInitializationCompletedEvent(this, new DeviceInitializationCompletedEventArgs());
             }
-            ConnectionStateMonior.Start();
+            ConnectionStateMonitor.Start();
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace EasyPrinterManagerV2.Model.DeviceMgr
                 };
                 DeviceInfomation = new DeviceInfomation(printer.Image, printer.Toner, printer.OrderSuppliesURL);
             }
-            ConnectionStateMonior.CurrentState = DeviceConnectionStateMonitor.GetState(printer);
+            ConnectionStateMonitor.CurrentState = DeviceConnectionStateMonitor.GetState(printer);
         }
 
         #endregion
