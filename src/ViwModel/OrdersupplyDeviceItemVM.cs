@@ -355,8 +355,7 @@ namespace OrderSupplies.ViwModel
                 {
                     // Each refresh wraps the image bytes in a new stream, so the binding always
                     // gets a new object.
-                    var stream = new MemoryStream(DeviceModel.DeviceInfomation.DeviceImage);
-                    this.DeviceImage = stream;
+                    this.DeviceImage = new MemoryStream(DeviceModel.DeviceInfomation.DeviceImage);
                 }
                 else
                 {
@@ -379,7 +378,7 @@ namespace OrderSupplies.ViwModel
         public static System.Collections.IComparer sortTonerAscending()
         {
             // Used by the "sort by toner" command. It sorts by lowest toner first.
-            return (System.Collections.IComparer)new sortTonerAscendingHelper();
+            return new sortTonerAscendingHelper();
         }
 
         private class sortTonerAscendingHelper : System.Collections.IComparer
