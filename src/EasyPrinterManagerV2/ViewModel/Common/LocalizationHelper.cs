@@ -22,8 +22,7 @@ namespace EasyPrinterManagerV2.ViewModel.Common
         /// <param name="key">The resource key</param>
         public static string GetResource(string key)
         {
-            string text = Strings.GetString(key, CultureInfo.CurrentUICulture);
-            return text ?? key;
+            return Strings.GetString(key, CultureInfo.CurrentUICulture) ?? key;
         }
 
         /// <summary>
