@@ -68,20 +68,13 @@ namespace OrderSupplies
                 StartIPCServer();
 
                 this.Dispatcher.UnhandledException += new System.Windows.Threading.DispatcherUnhandledExceptionEventHandler(Dispatcher_UnhandledException);
-                if (!string.IsNullOrEmpty(cmdArg))
+                //This instance was launched with a device port
+                if (!string.IsNullOrEmpty(cmdArg) && cmdArg.Contains(PortCommand))
                 {
-                    //This instance was launched with a device port
-                    if (cmdArg.Contains(PortCommand))
-                    {
-                        // The port is cut from the raw argument, so its original case is kept. For
-                        // example, "/PORT:USB001" gives "USB001".
-                        string deviceID = e.Args[0].Substring(PortCommand.Length, e.Args[0].Length - PortCommand.Length);
-                        DeviceManager.InitializeDeviceList(deviceID, true);
-                    }
-                    else
-                    {
-                        DeviceManager.InitializeDeviceList(true);
-                    }
+                    // The port is cut from the raw argument, so its original case is kept. For
+                    // example, "/PORT:USB001" gives "USB001".
+                    string deviceID = e.Args[0].Substring(PortCommand.Length, e.Args[0].Length - PortCommand.Length);
+                    DeviceManager.InitializeDeviceList(deviceID, true);
                 }
                 else
                 {
